@@ -1,0 +1,10 @@
+namespace obrovex.Nop.Plugin.Widgets.MostViewedNews.Extensions
+{
+    public static class ViewExtensions
+    {
+        public static string GetPluginViewName(this string viewName)
+        {
+            return string.Format(Constants.PLUGIN_VIEW_NAME_FORMAT, viewName);
+        }
+    }
+}

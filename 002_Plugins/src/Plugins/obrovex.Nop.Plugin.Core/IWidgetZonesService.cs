@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+
+namespace obrovex.Nop.Plugin.Core
+{
+    public interface IWidgetZonesService
+    {
+        IEnumerable<string> GetWidgetZoneList();
+    }
+}
