@@ -6,7 +6,7 @@ namespace obrovex.Nop.Plugin.Widgets.MostViewedBlogPosts.Services
     using global::Nop.Services.Configuration;
     using Domain;
 
-    public class BlogPostStatisticsService : IBlogPostStatisticsService
+    public partial class BlogPostStatisticsService : IBlogPostStatisticsService
     {
         private readonly ISettingService _settingService;
         private readonly IRepository<BlogPostStatisticsRecord> _blogPostStatisticsRepository;

@@ -4,28 +4,13 @@ using Nop.Core.Data;
 
 namespace obrovex.Nop.Plugin.Widgets.MostViewedBlogPosts.Services
 {
-    public class BlogPostStatisticsService : IBlogPostStatisticsService
+    public partial class BlogPostStatisticsService : IBlogPostStatisticsService
     {
-        #region Fields
-
-        private readonly IRepository<BlogPostStatisticsRecord> _blogPostStatisticsRecordRepository;
-
-        #endregion
-
-        #region Ctor
-
-        public BlogPostStatisticsService(IRepository<BlogPostStatisticsRecord> searchStatisticsRecordRepository)
-        {
-            this._blogPostStatisticsRecordRepository = searchStatisticsRecordRepository;
-        }
-
-        #endregion
-
         #region Utilities
 
         public BlogPostStatisticsRecord GetBlogPostStatisticsRecordByProductId(int blogPostId)
         {
-            var record = (from r in _blogPostStatisticsRecordRepository.Table
+            var record = (from r in _blogPostStatisticsRepository.Table
                           where r.BlogPostId == blogPostId
                           select r).FirstOrDefault();
 
@@ -38,34 +23,7 @@ namespace obrovex.Nop.Plugin.Widgets.MostViewedBlogPosts.Services
             record.BlogPostId = blogPostId;
             record.TotalViews = 1;
 
-            _blogPostStatisticsRecordRepository.Insert(record);
-        }
-
-        #endregion
-
-        #region Methods
-
-        public void UpdateBlogPostTotalViews(int blogPostId)
-        {
-            var record = GetBlogPostStatisticsRecordByProductId(blogPostId);
-
-            if (record == null)
-            {
-                InsertBlogPostTotalViews(blogPostId);
-            }
-            else
-            {
-                record.TotalViews += 1;
-                _blogPostStatisticsRecordRepository.Update(record);
-            }
-        }
-
-        public int[] GetTopMostViewedRecords(int count)
-        {
-            var blogPostIds = (from r in _blogPostStatisticsRecordRepository.Table
-                               select r).OrderByDescending(r => r.TotalViews).Take(count).Select(r => r.BlogPostId).ToArray();
-
-            return blogPostIds;
+            _blogPostStatisticsRepository.Insert(record);
         }
 
         #endregion
