@@ -134,7 +134,7 @@ namespace obrovex.Plugins.Tests
 
             dynamic controller = Site.Controller(plugin);
             controller.Configure(model);
-            Assert.Equal(new[] { "Admin.Plugins.Saved" }, (List<string>)controller.TempData["nop.notifications.success"]);
+            Assert.Equal(new[] { "The plugin has been saved successfully." }, (List<string>)controller.TempData["nop.notifications.success"]);
             dynamic saved = settingService.LoadSetting(plugin.SettingsType, 0);
             Assert.Equal("home_page_top", (string)saved.WidgetZone);
             Assert.Equal(5, (int)saved.TotalItems);

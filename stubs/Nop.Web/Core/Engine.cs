@@ -235,19 +235,24 @@ namespace Nop.Core.Plugins
     }
 
     /// <summary>
-    /// Reads the plugins from their folders and keeps the list of installed ones (in memory)
+    /// Reads the plugins from their folders and keeps the list of installed ones (in a file, when given one)
     /// </summary>
     public static class PluginManager
     {
         private static readonly HashSet<string> InstalledPlugins = new HashSet<string>();
+        private static string _installedPluginsFile;
 
         public static IList<PluginDescriptor> ReferencedPlugins { get; private set; } = new List<PluginDescriptor>();
 
         /// <summary>
-        /// Loads each plugin's assembly named by the Description.txt files under the folder
+        /// Loads each plugin's assembly named by the Description.txt files under the folder; gives
+        /// the assemblies loaded from the folder (the plugins' and the libraries they bring)
         /// </summary>
-        public static IEnumerable<Assembly> Initialize(string pluginsFolder)
+        public static IEnumerable<Assembly> Initialize(string pluginsFolder, string installedPluginsFile = null)
         {
+            _installedPluginsFile = installedPluginsFile;
+            if (File.Exists(installedPluginsFile))
+                InstalledPlugins.UnionWith(File.ReadAllLines(installedPluginsFile));
             var plugins = new List<PluginDescriptor>();
             foreach (var descriptionFile in Directory.GetFiles(pluginsFolder, "Description.txt", SearchOption.AllDirectories))
             {
@@ -267,7 +272,8 @@ namespace Nop.Core.Plugins
                 });
             }
             ReferencedPlugins = plugins.OrderBy(p => p.DisplayOrder).ToList();
-            return ReferencedPlugins.Select(p => p.PluginType.Assembly);
+            var folder = Path.GetFullPath(pluginsFolder);
+            return AppDomain.CurrentDomain.GetAssemblies().Where(a => !a.IsDynamic && a.Location.StartsWith(folder));
         }
 
         public static bool IsInstalled(string systemName)
@@ -284,6 +290,8 @@ namespace Nop.Core.Plugins
                     InstalledPlugins.Add(systemName);
                 else
                     InstalledPlugins.Remove(systemName);
+                if (_installedPluginsFile != null)
+                    File.WriteAllLines(_installedPluginsFile, InstalledPlugins);
             }
         }
 

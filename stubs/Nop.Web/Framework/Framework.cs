@@ -151,3 +151,21 @@ namespace Nop.Web.Framework.UI.Captcha
         public bool ShowOnBlogCommentPage { get; set; }
     }
 }
+
+namespace Nop.Web.Framework.ViewEngines.Razor
+{
+    /// <summary>
+    /// The base of the site's views: T() gives a locale resource
+    /// </summary>
+    public abstract class WebViewPage<TModel> : System.Web.Mvc.WebViewPage<TModel>
+    {
+        public string T(string resourceKey)
+        {
+            return EngineContext.Current.Resolve<ILocalizationService>().GetResource(resourceKey);
+        }
+    }
+
+    public abstract class WebViewPage : WebViewPage<dynamic>
+    {
+    }
+}

@@ -10,6 +10,7 @@ using Nop.Core.Domain.News;
 using Nop.Core.Domain.Stores;
 using Nop.Core.Infrastructure;
 using Nop.Services.Configuration;
+using Nop.Services.Localization;
 
 namespace Nop.Services
 {
@@ -27,6 +28,11 @@ namespace Nop.Services
             var jane = new Customer { Username = "jane", Email = "jane@yourstore.com", CustomerRoles = { "Registered" } };
             engine.Resolve<IRepository<Customer>>().Insert(admin);
             engine.Resolve<IRepository<Customer>>().Insert(jane);
+
+            var localizationService = engine.Resolve<ILocalizationService>();
+            localizationService.AddOrUpdateResource("Admin.Common.Save", "Save");
+            localizationService.AddOrUpdateResource("Admin.Plugins.Saved", "The plugin has been saved successfully.");
+            localizationService.AddOrUpdateResource("Customer.Guest", "Guest");
 
             var settingService = engine.Resolve<ISettingService>();
             settingService.SaveSetting(new MediaSettings { AvatarPictureSize = 120 });
