@@ -145,10 +145,14 @@ namespace obrovex.Plugins.Tests
             {
                 model.TotalItems = 7;
                 model.TotalItems_OverrideForStore = true;
+                model.PrepareComments_OverrideForStore = true;
                 Site.Controller(plugin).Configure(model);
                 Assert.Equal(7, (int)((dynamic)settingService.LoadSetting(plugin.SettingsType, 2)).TotalItems);
                 Assert.Equal(5, (int)((dynamic)settingService.LoadSetting(plugin.SettingsType, 0)).TotalItems);
-                Assert.True((bool)((dynamic)Site.Controller(plugin).Configure().Model).TotalItems_OverrideForStore);
+                dynamic shown = Site.Controller(plugin).Configure().Model;
+                Assert.True((bool)shown.TotalItems_OverrideForStore);
+                Assert.True((bool)shown.PrepareComments_OverrideForStore);
+                Assert.False((bool)shown.WidgetZone_OverrideForStore);
 
                 model.TotalItems_OverrideForStore = false;
                 Site.Controller(plugin).Configure(model);

@@ -106,6 +106,8 @@ namespace obrovex.Nop.Plugin.Widgets.MostViewedNews.Controllers
             if (storeId > 0)
             {
                 viewModel.TotalItems_OverrideForStore = _settingService.SettingExists(pluginSettings, x => x.TotalItems, storeId);
+                viewModel.WidgetZone_OverrideForStore = _settingService.SettingExists(pluginSettings, x => x.WidgetZone, storeId);
+                viewModel.PrepareComments_OverrideForStore = _settingService.SettingExists(pluginSettings, x => x.PrepareComments, storeId);
             }
 
             return View("Configure".GetPluginViewName(), viewModel);

@@ -109,6 +109,8 @@ namespace obrovex.Nop.Plugin.Widgets.MostViewedBlogPosts.Controllers
             if (currentStoreId > 0)
             {
                 model.TotalItems_OverrideForStore = _settingService.SettingExists(settings, x => x.TotalItems, currentStoreId);
+                model.WidgetZone_OverrideForStore = _settingService.SettingExists(settings, x => x.WidgetZone, currentStoreId);
+                model.PrepareComments_OverrideForStore = _settingService.SettingExists(settings, x => x.PrepareComments, currentStoreId);
             }
             return View("Configure".GetPluginViewName(), model);
         }
