@@ -1,5 +1,6 @@
 // Stand-in for nopCommerce 3.x (the host program): its public pages (home, news item, blog post),
 // the widget zones and the admin plugin list. Written from the plugins' calls and PLAN.md.
+using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -74,15 +75,24 @@ namespace Nop.Web.Controllers
 
     public class WidgetController : Controller
     {
+        // the plugins are loaded before the site starts, so their zones are read once
+        private static readonly Lazy<IList<string>> WidgetZones = new Lazy<IList<string>>(() =>
+            PluginManager.ReferencedPlugins.Select(p => p.PluginType.Assembly).Distinct()
+                .SelectMany(a => a.GetManifestResourceNames().Where(n => n.EndsWith("WidgetZones.txt")).SelectMany(n => ReadLines(a, n)))
+                .Select(z => z.Trim()).Where(z => z.Length > 0).Distinct().ToList());
+
         /// <summary>
         /// The zones listed in the plugins' embedded WidgetZones.txt files
         /// </summary>
         public static IList<string> AllWidgetZones()
         {
-            return PluginManager.ReferencedPlugins.Select(p => p.PluginType.Assembly).Distinct()
-                .SelectMany(a => a.GetManifestResourceNames().Where(n => n.EndsWith("WidgetZones.txt"))
-                    .SelectMany(n => new StreamReader(a.GetManifestResourceStream(n)).ReadToEnd().Split('\n')))
-                .Select(z => z.Trim()).Where(z => z.Length > 0).Distinct().ToList();
+            return WidgetZones.Value;
+        }
+
+        private static string[] ReadLines(System.Reflection.Assembly assembly, string resourceName)
+        {
+            using (var reader = new StreamReader(assembly.GetManifestResourceStream(resourceName)))
+                return reader.ReadToEnd().Split('\n');
         }
 
         /// <summary>
