@@ -99,6 +99,29 @@ namespace obrovex.Plugins.Tests
             Assert.Equal(new[] { 2, 1 }, items.Select(i => (int)i.Id));
             Assert.NotEmpty(items[1].Comments);
             Assert.Equal((int)items[1].NumberOfComments, (int)items[1].Comments.Count);
+
+            // the current store (the first) overrides TotalItems; the admin's scope is back on all stores
+            ConfigureForStore(plugin, 1, m => { m.TotalItems = 1; m.TotalItems_OverrideForStore = true; });
+            items = ((IEnumerable)((ViewResult)Site.Controller(plugin).PublicInfo("zone", null)).Model).Cast<dynamic>().ToList();
+            Assert.Equal(new[] { 2 }, items.Select(i => (int)i.Id));
+        }
+
+        /// <summary>
+        /// Saves the configuration in a store's scope, then sets the admin's scope back to all stores
+        /// </summary>
+        private static void ConfigureForStore(PluginCase plugin, int storeId, System.Action<dynamic> change)
+        {
+            Site.SetStoreScope(storeId);
+            try
+            {
+                dynamic model = Site.Controller(plugin).Configure().Model;
+                change(model);
+                Site.Controller(plugin).Configure(model);
+            }
+            finally
+            {
+                Site.SetStoreScope(0);
+            }
         }
 
         [Theory, MemberData(nameof(PluginCase.Both), MemberType = typeof(PluginCase))]
@@ -179,6 +202,10 @@ namespace obrovex.Plugins.Tests
             Site.NewRequest();
             var widget = plugin.Descriptor.Instance<IWidgetPlugin>();
             Assert.Equal(new[] { "footer" }, widget.GetWidgetZones());
+
+            ConfigureForStore(plugin, 1, m => { m.WidgetZone = "home_page_top"; m.WidgetZone_OverrideForStore = true; });
+            Site.NewRequest();
+            Assert.Equal(new[] { "home_page_top" }, plugin.Descriptor.Instance<IWidgetPlugin>().GetWidgetZones());
             string action, controller;
             System.Web.Routing.RouteValueDictionary values;
             widget.GetDisplayWidgetRoute("footer", out action, out controller, out values);

@@ -166,7 +166,7 @@ namespace obrovex.Nop.Plugin.Widgets.MostViewedNews.Controllers
         // Nop uses views called PublicInfo.cshtml for widgets
         public ActionResult PublicInfo(string widgetZone, object additionalData = null)
         {
-            var storeId = GetActiveStoreScopeConfiguration(_storeService, _workContext);
+            var storeId = _storeContext.CurrentStore.Id;
             var pluginSettings = _settingService.LoadSetting<MostViewedNewsSettings>(storeId);
             if (pluginSettings == null)
             {

@@ -14,6 +14,7 @@ namespace obrovex.Nop.Plugin.Widgets.MostViewedNews
 {
     public class MostViewedNewsPlugin : ExtendedBasePlugin, IWidgetPlugin
     {
+        private readonly IStoreContext _storeContext;
         private readonly IWorkContext _workContext;
         private readonly ISettingService _settingService;
         private readonly IStoreService _storeService;
@@ -21,6 +22,7 @@ namespace obrovex.Nop.Plugin.Widgets.MostViewedNews
         public MostViewedNewsPlugin(ISettingService settingService,
             IStoreService storeService, NewsStatisticsObjectContext objectContext)
         {
+            _storeContext = EngineContext.Current.Resolve<IStoreContext>();
             _workContext = EngineContext.Current.Resolve<IWorkContext>();
             _settingService = settingService;
             _storeService = storeService;
@@ -54,7 +56,7 @@ namespace obrovex.Nop.Plugin.Widgets.MostViewedNews
 
         public IList<string> GetWidgetZones()
         {
-            var settings = _settingService.LoadSetting<MostViewedNewsSettings>(base.GetActiveStoreScopeConfiguration(_storeService, _workContext));
+            var settings = _settingService.LoadSetting<MostViewedNewsSettings>(_storeContext.CurrentStore.Id);
 
             var widgetZone = Constants.DEFAULT_WIDGET_ZONE;
             if (settings != null)

@@ -18,6 +18,7 @@ namespace obrovex.Nop.Plugin.Widgets.MostViewedBlogPosts
     /// </summary>
     public class MostViewedBlogPostsPlugin : ExtendedBasePlugin, IWidgetPlugin
     {
+        private readonly IStoreContext _storeContext;
         private readonly IWorkContext _workContext;
         private readonly ISettingService _settingService;
         private readonly IStoreService _storeService;
@@ -30,6 +31,7 @@ namespace obrovex.Nop.Plugin.Widgets.MostViewedBlogPosts
             IStoreService storeService,
             BlogPostStatisticsObjectContext objectContext)
         {
+            this._storeContext = EngineContext.Current.Resolve<IStoreContext>();
             this._workContext = EngineContext.Current.Resolve<IWorkContext>();
 
             this._settingService = settingService;
@@ -66,7 +68,7 @@ namespace obrovex.Nop.Plugin.Widgets.MostViewedBlogPosts
         /// <returns>Widget zones</returns>
         public IList<string> GetWidgetZones()
         {
-            var settings = this._settingService.LoadSetting<MostViewedBlogPostsSettings>(this.GetActiveStoreScopeConfiguration(this._storeService, this._workContext));
+            var settings = this._settingService.LoadSetting<MostViewedBlogPostsSettings>(this._storeContext.CurrentStore.Id);
             var widgetZone = DEFAULT_WIDGET_ZONE;
 
             if (settings != null)

@@ -163,7 +163,7 @@ namespace obrovex.Nop.Plugin.Widgets.MostViewedBlogPosts.Controllers
         [ChildActionOnly]
         public ActionResult PublicInfo(string widgetZone, object additionalData = null)
         {
-            var currentStoreId = GetActiveStoreScopeConfiguration(_storeService, _workContext);
+            var currentStoreId = _storeContext.CurrentStore.Id;
             var settings = _settingService.LoadSetting<MostViewedBlogPostsSettings>(currentStoreId);
 
             if (settings == null)
