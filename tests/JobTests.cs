@@ -135,7 +135,7 @@ namespace obrovex.Plugins.Tests
             dynamic model = result.Model;
             var zones = ((IEnumerable<SelectListItem>)model.WidgetZones).ToList();
             var file = File.ReadAllLines(Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "..", "..",
-                key == "news" ? Path.Combine("src", "Plugins", plugin.ControllerType.Assembly.GetName().Name) : "003_Plugins", "Files", "WidgetZones.txt"));
+                "src", "Plugins", plugin.ControllerType.Assembly.GetName().Name, "Files", "WidgetZones.txt"));
             Assert.Equal(file, zones.Select(z => z.Value));
             Assert.Equal(plugin.DefaultZone, zones.Single(z => z.Selected).Value);
             Assert.Equal(plugin.DefaultZone, (string)model.WidgetZone);
