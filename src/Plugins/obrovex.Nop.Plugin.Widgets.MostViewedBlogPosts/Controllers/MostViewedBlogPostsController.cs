@@ -51,7 +51,7 @@ namespace obrovex.Nop.Plugin.Widgets.MostViewedBlogPosts.Controllers
             ISettingService settingService,
             IStoreService storeService,
             IBlogPostStatisticsService blogPostStatisticsService,
-            IExtendedBlogService extendedBlogPostService,
+            IExtendedBlogService extendedBlogService,
             IWidgetZonesService widgetZonesService,
             CaptchaSettings captchaSettings,
             CustomerSettings customerSettings,
@@ -65,7 +65,7 @@ namespace obrovex.Nop.Plugin.Widgets.MostViewedBlogPosts.Controllers
             this._settingService = settingService;
             this._storeService = storeService;
             this._blogPostStatisticsService = blogPostStatisticsService;
-            this._extendedBlogService = extendedBlogPostService;
+            this._extendedBlogService = extendedBlogService;
             this._widgetZonesService = widgetZonesService;
             this._captchaSettings = captchaSettings;
             this._customerSettings = customerSettings;

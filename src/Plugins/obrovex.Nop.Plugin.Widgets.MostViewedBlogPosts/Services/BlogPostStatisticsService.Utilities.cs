@@ -8,7 +8,7 @@ namespace obrovex.Nop.Plugin.Widgets.MostViewedBlogPosts.Services
     {
         #region Utilities
 
-        public BlogPostStatisticsRecord GetBlogPostStatisticsRecordByProductId(int blogPostId)
+        public BlogPostStatisticsRecord GetBlogPostStatisticsRecordByBlogPostId(int blogPostId)
         {
             var record = (from r in _blogPostStatisticsRepository.Table
                           where r.BlogPostId == blogPostId

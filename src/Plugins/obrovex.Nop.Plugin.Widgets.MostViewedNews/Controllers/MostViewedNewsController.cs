@@ -51,7 +51,7 @@ namespace obrovex.Nop.Plugin.Widgets.MostViewedNews.Controllers
             global::Nop.Services.Configuration.ISettingService settingService,
             IStoreService storeService,
             IWidgetZonesService widgetZonesService,
-            INewsStatisticsService NewsStatisticsService, CaptchaSettings captchaSettings, CustomerSettings customerSettings, MediaSettings mediaSettings)
+            INewsStatisticsService newsStatisticsService, CaptchaSettings captchaSettings, CustomerSettings customerSettings, MediaSettings mediaSettings)
         {
             _storeContext = EngineContext.Current.Resolve<IStoreContext>();
             _workContext = EngineContext.Current.Resolve<IWorkContext>();
@@ -63,7 +63,7 @@ namespace obrovex.Nop.Plugin.Widgets.MostViewedNews.Controllers
             _settingService = settingService;
             _storeService = storeService;
             _widgetZonesService = widgetZonesService;
-            _newsStatisticsService = NewsStatisticsService;
+            _newsStatisticsService = newsStatisticsService;
             _captchaSettings = captchaSettings;
             _customerSettings = customerSettings;
             _mediaSettings = mediaSettings;
@@ -86,13 +86,13 @@ namespace obrovex.Nop.Plugin.Widgets.MostViewedNews.Controllers
             IEnumerable<string> widgetZoneList = _widgetZonesService.GetWidgetZoneList();
             foreach (var widgetZone in widgetZoneList)
             {
-                var t = new SelectListItem() {Text = widgetZone, Value = widgetZone};
+                var item = new SelectListItem() {Text = widgetZone, Value = widgetZone};
                 if (widgetZone.Equals(Constants.DEFAULT_WIDGET_ZONE, StringComparison.OrdinalIgnoreCase))
                 {
-                    t.Selected = true;
+                    item.Selected = true;
                 }
 
-                viewModel.WidgetZones.Add(t);
+                viewModel.WidgetZones.Add(item);
             }
 
             if (pluginSettings != null)
