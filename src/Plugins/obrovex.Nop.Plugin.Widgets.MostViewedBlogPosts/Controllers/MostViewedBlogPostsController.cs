@@ -156,7 +156,7 @@ namespace obrovex.Nop.Plugin.Widgets.MostViewedBlogPosts.Controllers
             }
             _settingService.ClearCache();
 
-            SuccessNotification(_localizationService.GetResource("Admin.Plugins.Saved"));
+            SuccessNotification(_localizationService.GetResource(CommonConstants.ADMIN_PLUGINS_SAVED));
             return Configure();
         }
 

@@ -155,7 +155,7 @@ namespace obrovex.Nop.Plugin.Widgets.MostViewedNews.Controllers
             // now clear settings cache
             _settingService.ClearCache();
 
-            SuccessNotification(_localizationService.GetResource("Admin.Plugins.Saved"));
+            SuccessNotification(_localizationService.GetResource(CommonConstants.ADMIN_PLUGINS_SAVED));
             return Configure();
         }
         // let us begin as widget is rendered
