@@ -10,11 +10,9 @@ namespace obrovex.Nop.Plugin.Widgets.MostViewedBlogPosts.Services
 
         public BlogPostStatisticsRecord GetBlogPostStatisticsRecordByBlogPostId(int blogPostId)
         {
-            var record = (from r in _blogPostStatisticsRepository.Table
-                          where r.BlogPostId == blogPostId
-                          select r).FirstOrDefault();
-
-            return record;
+            return (from r in _blogPostStatisticsRepository.Table
+                    where r.BlogPostId == blogPostId
+                    select r).FirstOrDefault();
         }
 
         public void InsertBlogPostTotalViews(int blogPostId)

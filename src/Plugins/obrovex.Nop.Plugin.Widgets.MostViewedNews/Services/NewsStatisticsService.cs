@@ -57,9 +57,8 @@ namespace obrovex.Nop.Plugin.Widgets.MostViewedNews.Services
             var query = from news in _newsStatisticsRepository.Table
                         where news.NewsId == newsId
                         select news;
-            var definition = query.FirstOrDefault();
 
-            return definition;
+            return query.FirstOrDefault();
         }
 
         /// <summary>

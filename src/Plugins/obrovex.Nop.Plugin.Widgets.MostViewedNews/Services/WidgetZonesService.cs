@@ -32,8 +32,7 @@ namespace obrovex.Nop.Plugin.Widgets.MostViewedNews.Services
                 return Enumerable.Empty<string>();
             }
 
-            string[] result = resourceValue.Split(new[] {"\n", "\r\n"}, System.StringSplitOptions.RemoveEmptyEntries);
-            return result;
+            return resourceValue.Split(new[] {"\n", "\r\n"}, System.StringSplitOptions.RemoveEmptyEntries);
         }
 
         #endregion
