@@ -16,7 +16,7 @@ using Xunit;
 namespace obrovex.Plugins.Tests
 {
     /// <summary>
-    /// The rules the jobs rest on
+    /// The rules that installing, counting, showing and configuring rest on
     /// </summary>
     [Collection("site")]
     public class RuleTests

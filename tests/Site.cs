@@ -21,7 +21,7 @@ using Xunit;
 namespace obrovex.Plugins.Tests
 {
     /// <summary>
-    /// One plugin as the tests drive it: the same job runs for news and for blog posts
+    /// One plugin as the tests drive it: the same test runs for news and for blog posts
     /// </summary>
     public class PluginCase
     {

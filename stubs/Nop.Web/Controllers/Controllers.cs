@@ -1,5 +1,5 @@
 // Stand-in for nopCommerce 3.x (the host program): its public pages (home, news item, blog post),
-// the widget zones and the admin plugin list. Written from the plugins' calls and PLAN.md.
+// the widget zones and the admin plugin list. Written from the plugins' calls.
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -12,10 +12,11 @@ using Xunit;
 namespace obrovex.Plugins.Tests
 {
     /// <summary>
-    /// One test a job, run for both plugins through the stand-in host
+    /// One test for each thing a plugin does (install, uninstall, count views, show the widget, configure,
+    /// widget zones), run for both plugins through the stand-in host
     /// </summary>
     [Collection("site")]
-    public class JobTests
+    public class PluginTests
     {
         [Theory, MemberData(nameof(PluginCase.Both), MemberType = typeof(PluginCase))]
         public void Install_creates_the_table_default_settings_and_resources(string key)
